@@ -82,6 +82,7 @@ namespace transcmd
                     try
                     {
                         byte[] receivebuff = m_cmdserver.Receive(ref remoteip);
+                        if (receivebuff.Length == 0) continue;
                         string strrecvbuff = Encoding.UTF8.GetString(receivebuff);
 
                         CmdEventArgs eventArgs = new CmdEventArgs();
