@@ -24,6 +24,10 @@ namespace transcmd.Tests
             JObject json = JObject.Parse(received);
             Assert.Equal((int)transcmdtype.topmost, (int)json["type"]);
             Assert.Equal("1", (string)json["data"]);
+            // a port that is taken is reported
+            UdpClient taken = new UdpClient(new IPEndPoint(IPAddress.Loopback, 41007));
+            Assert.Throws<SocketException>(() => cmdmgr.CreateInstance(41007));
+            taken.Close();
         }
 
         [Fact]
@@ -42,6 +46,15 @@ namespace transcmd.Tests
                 Assert.Equal(0, events);
                 new UdpClient(new IPEndPoint(IPAddress.Loopback, port)).Close();
             }
+            // started again after a stop, later or at once, the server listens again
+            ManualResetEventSlim arrived = new ManualResetEventSlim();
+            cmdmgr.Instance.m_serverevent.CmdEvent += (s, e) => arrived.Set();
+            cmdmgr.Instance.StartCmdServer();
+            cmdmgr.Instance.StopCmdServer();
+            cmdmgr.Instance.StartCmdServer();
+            cmdmgr.Instance.SendCmdToRemote(41006, transcmdtype.topmost, "1");
+            Assert.True(arrived.Wait(5000));
+            cmdmgr.Instance.StopCmdServer();
         }
     }
 }

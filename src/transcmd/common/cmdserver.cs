@@ -44,6 +44,7 @@ namespace transcmd
 
         public void start()
         {
+            if (m_cmdserver == null) Init();
             try
             {
                 m_serverwoker.RunWorkerAsync();
@@ -70,7 +71,7 @@ namespace transcmd
                 m_serverwoker.WorkerSupportsCancellation = true;
                 m_serverwoker.DoWork += new DoWorkEventHandler(m_serverwoker_DoWork);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
         private void m_serverwoker_DoWork(object sender, DoWorkEventArgs e)
         {
