@@ -99,8 +99,8 @@ namespace transcmd
         {
             try
             {
-                byte[] sendbuff = Encoding.UTF8.GetBytes(strsendbuff.ToCharArray());
-                IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse("127.0.0.1"), remoteport);
+                byte[] sendbuff = Encoding.UTF8.GetBytes(strsendbuff);
+                IPEndPoint endpoint = new IPEndPoint(IPAddress.Loopback, remoteport);
                 m_cmdserver.Send(sendbuff, sendbuff.Length, endpoint);
             }
             catch (Exception) { }
